@@ -51,7 +51,7 @@ public class Collectable : MonoBehaviour {
 		if (!HasParent) return;
 
 		// Held items snap to the holder each frame; they keep their own z.
-		transform.position = parent.transform.position;
+		transform.position = new Vector3(parent.transform.position.x, parent.transform.position.y, transform.position.z);
 	}
 
 	protected void UpdateParent () {

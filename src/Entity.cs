@@ -97,7 +97,9 @@ public class Entity : MonoBehaviour {
 	public void ApplyBonus () {
 	}
 
-	public void OnDead () {}
+	public void OnDead () {
+		SetEnabled(false);
+	}
 
 	/// <summary>
 	/// Turns off movement and collecting together, leaving health untouched.

@@ -216,4 +216,35 @@ public class GameTests {
 		Assert.False(carried.HasParent);
 		Assert.False(other.HasParent);
 	}
+
+	[Fact]
+	public void ACarriedItemKeepsItsOwnZ () {
+		Park();
+		Collectable item = PressAt(game.Collectables[0]);
+		Hold("Horizontal1", 1, 1);
+		AssertSameSpot(player1, item);
+		Assert.Equal(-1, item.transform.position.z);
+	}
+
+	[Fact]
+	public void APlayerAtZeroHealthStopsWhileOneWhoseBaseWasFullPlaysOn () {
+		Park();
+		store1.Capacity = 1;
+		PressAt(Item(PlayerTag.Player1));
+		Press("Fire1");
+		Run(120);
+		Assert.Equal(100, player1.GetComponent<Entity>().HitPoints);
+		Assert.Equal(0, player2.GetComponent<Entity>().HitPoints);
+		Park();
+		Vector3 stand = player2.transform.position;
+		Hold("Horizontal2", -1, 1);
+		Assert.Equal(stand, player2.transform.position);
+		PutAt(player2, game.Collectables[0]);
+		Press("Fire2");
+		Assert.Empty(player2.GetComponent<Collector>().Itens);
+		PressAt(game.Collectables[1]);
+		Assert.Single(hands1.Itens);
+		Hold("Horizontal1", 1, 1);
+		Assert.NotEqual(game.Base1.transform.position, player1.transform.position);
+	}
 }
