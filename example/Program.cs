@@ -13,7 +13,7 @@ public static class Program {
 	/// Lays out the scene that the scripts expect, as a Unity scene would hold it; the first
 	/// Engine.Frame wakes and starts it.
 	/// </summary>
-	public static GameManager Scene () {
+	public static void Scene () {
 		Make("background", 0, 0, "Background").AddComponent<Collider2D>().size = new Vector3(30, 20, 0);
 		// Walls just outside the background, so that each of the Mover's raycasts hits one.
 		Wall("wall left", -16, 0, 2, 22);
@@ -45,7 +45,6 @@ public static class Program {
 		SmoothCamera follow = eye.AddComponent<SmoothCamera>();
 		follow.camera = eye.AddComponent<Camera>();
 		follow.target = manager.Player1.transform;
-		return manager;
 	}
 
 	static GameObject Make (string name, float x, float y, string tag = "Untagged") {
