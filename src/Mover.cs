@@ -11,8 +11,7 @@ public class Mover : MonoBehaviour {
 	public Vector3 myDirection;
 
 	/// <summary>
-	/// These keep the last hit distance; with no hit they stay stale, and they start at 0, which
-	/// blocks that direction.
+	/// This frame's hit distance in each direction; with no hit that direction is open.
 	/// </summary>
 	float distanceToLeft;
 	float distanceToRight;
@@ -28,6 +27,7 @@ public class Mover : MonoBehaviour {
 	
 	void Update () {
 		RaycastHit hit;
+		distanceToLeft = distanceToRight = distanceToUp = distanceToDown = float.PositiveInfinity;
 
 		// Only 3D colliders are hit here; the direction's length does not limit range.
 		if (Physics.Raycast(transform.position, Vector3.left*1000, out hit)) {

@@ -116,6 +116,16 @@ public class GameTests {
 		Assert.Equal(Vector3.right, mover.myDirection);
 		Run(10);
 		Assert.InRange(player1.transform.position.x, 14.9f, 15f);
+		// Where no wall lies, as beyond the map's edge, the way is open.
+		GameObject walker = new GameObject("walker");
+		walker.transform.position = new Vector3(0, 30, 0);
+		new GameObject("sprite").AddComponent<Animator>().transform.parent = walker.transform;
+		Mover free = walker.AddComponent<Mover>();
+		free.Horizontal = "Horizontal3";
+		free.Vertical = "Vertical3";
+		free.Speed = 4;
+		Hold("Vertical3", 1, 0.5f);
+		Assert.Equal(32, walker.transform.position.y);
 	}
 
 	[Fact]
