@@ -15,7 +15,7 @@ public static class Program {
 	/// </summary>
 	public static void Scene () {
 		Make("background", 0, 0, "Background").AddComponent<Collider2D>().size = new Vector3(30, 20, 0);
-		// Walls just outside the background, so that each of the Mover's raycasts hits one.
+		// Walls just outside the background, where the Mover's raycasts stop the players.
 		Wall("wall left", -16, 0, 2, 22);
 		Wall("wall right", 16, 0, 2, 22);
 		Wall("wall top", 0, 11, 34, 2);
