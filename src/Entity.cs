@@ -88,8 +88,7 @@ public class Entity : MonoBehaviour {
 	/// percent is a fraction: 0.25 with MaxHitPoints 100 removes 25.
 	/// </summary>
 	public void ApplyHitPointsPercentage (float percent) {
-		float percentageValue = MaxHitPoints * percent / 1f;
-		ApplyHitPoints(percentageValue);
+		ApplyHitPoints(MaxHitPoints * percent);
 	}
 
 
