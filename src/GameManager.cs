@@ -44,8 +44,8 @@ public class GameManager : MonoBehaviour {
 	private void FinalTime () {
 		// Damage fraction is 1 minus fill: a base holding 3 of capacity 4 costs 25 of 100 health.
 		// A full base costs nothing; capacity 0 gives a non-finite fraction.
-		Player1.GetComponent<Entity>().ApplyHitPointsPercentage(1- ( (float) Base1.GetComponent<Collector>().Itens.Count / (float) Base1.GetComponent<Collector>().Capacity) );
-		Player2.GetComponent<Entity>().ApplyHitPointsPercentage(1- ( (float) Base2.GetComponent<Collector>().Itens.Count / (float) Base2.GetComponent<Collector>().Capacity) );
+		Player1.GetComponent<Entity>().ApplyHitPointsPercentage(1- ( (float) Base1.GetComponent<Collector>().Itens.Count / Base1.GetComponent<Collector>().Capacity) );
+		Player2.GetComponent<Entity>().ApplyHitPointsPercentage(1- ( (float) Base2.GetComponent<Collector>().Itens.Count / Base2.GetComponent<Collector>().Capacity) );
 
 		AnimationFinalTime();
 
