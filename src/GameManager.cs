@@ -156,9 +156,9 @@ public class GameManager : MonoBehaviour {
 		// The player starts on top of their base.
 		p1.position = p1Position;
 
-		p1Location = BaseLocations[UnityEngine.Random.Range(0, BaseLocations.Count)];
+		BaseLocation p2Location = BaseLocations[UnityEngine.Random.Range(0, BaseLocations.Count)];
 		Transform p2 = Player2.transform;
-		Vector3 p2Position = p1Location.p2Position.transform.position;
+		Vector3 p2Position = p2Location.p2Position.transform.position;
 		Base2.transform.position = p2Position;
 		p2.position = p2Position;
 	}
