@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameConfig : MonoBehaviour {
 	/// <summary>
-	/// Not used by the shown scripts.
+	/// Not used by any script.
 	/// </summary>
 	public const string P1 = "player1";
 }
